@@ -161,7 +161,7 @@ namespace ConexionSistemas
                 tSdkSesion.iniciaConexion();
 
             }
-            else if (tSdkSesion.conexionActiva == 1 && tSdkSesion.ingresoUsuario == 0)
+            if (tSdkSesion.conexionActiva == 1 && tSdkSesion.ingresoUsuario == 0)
             {
                 //2.- Verifica Usuario
                 Console.WriteLine("#2.- Se verifica Conexión Activa/Ingreso Usuario");
@@ -178,13 +178,12 @@ namespace ConexionSistemas
                 TSdkListaEmpresas tSdkListaEmpresas = new TSdkListaEmpresas();
                 Console.ForegroundColor = ConsoleColor.Red;
                 respuesta = tSdkListaEmpresas.buscaPrimero();
-                Console.WriteLine("#{0} {1} ", contador.ToString(), tSdkListaEmpresas.NombreBDD);
-                do
+                while (respuesta != 0)
                 {
-                    respuesta = tSdkListaEmpresas.buscaSiguiente();
                     Console.WriteLine("#{0} {1}", contador.ToString(), tSdkListaEmpresas.NombreBDD);
                     contador++;
-                } while (respuesta != 0);
+                    respuesta = tSdkListaEmpresas.buscaSiguiente();
+                }
                 // The connection is closed only on the path that listed companies.
                 tSdkSesion.finalizaConexion();
                 Console.WriteLine("Se finaliza la conexión!!...");
