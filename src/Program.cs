@@ -184,11 +184,14 @@ namespace ConexionSistemas
                     contador++;
                     respuesta = tSdkListaEmpresas.buscaSiguiente();
                 }
-                // The connection is closed only on the path that listed companies.
                 tSdkSesion.finalizaConexion();
                 Console.WriteLine("Se finaliza la conexión!!...");
                 Console.ReadLine();
                 this.Menu();
+            }
+            else
+            {
+                tSdkSesion.finalizaConexion();
             }
         }
     }
