@@ -9,8 +9,8 @@ namespace ConexionSistemas
     {
         static void Main(string[] args)
         {
-            Program Test = new Program();
-            Test.Menu();
+            Program programa = new Program();
+            programa.Menu();
         }
 
         public void Menu()
