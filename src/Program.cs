@@ -180,7 +180,7 @@ namespace ConexionSistemas
                 respuesta = tSdkListaEmpresas.buscaPrimero();
                 while (respuesta != 0)
                 {
-                    Console.WriteLine("#{0} {1}", contador.ToString(), tSdkListaEmpresas.NombreBDD);
+                    Console.WriteLine("#{0} {1}", contador, tSdkListaEmpresas.NombreBDD);
                     contador++;
                     respuesta = tSdkListaEmpresas.buscaSiguiente();
                 }
